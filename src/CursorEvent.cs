@@ -46,10 +46,10 @@ public class CursorEvent : InputEvent
         }
         else
         {
-            // Held longer than TAP_TIME without dragging ends as TAP_END.
+            // Held longer than TAP_TIME without dragging ends as RELEASE.
             if (duration > TAP_TIME)
             { //too long for a tap, must be a touch
-                flags |= (int)InputFlag.TAP_END;
+                flags |= (int)InputFlag.RELEASE;
             }
             else
             {
@@ -58,7 +58,7 @@ public class CursorEvent : InputEvent
                     // lastPosition already equals the current mouse position after the last
                     // Update, so this delta is usually zero.
                     Delta = (Input.mousePosition - lastPosition);
-                    flags |= (int)InputFlag.FLICK;
+                    flags |= (int)InputFlag.SWIPE;
                 }
                 else
                 {
@@ -72,10 +72,10 @@ public class CursorEvent : InputEvent
 
     public void Evaluate()
     {
-        // Drag state is sticky: once entered, every later frame carries DRAG.
+        // Drag state is sticky: once entered, every later frame carries DRAG_UPDATE.
         if (inDrag)
         {
-            flags |= (int)InputFlag.DRAG;
+            flags |= (int)InputFlag.DRAG_UPDATE;
         }
         else if (duration > TAP_TIME)
         { //too long for a tap, must be a touch
@@ -86,7 +86,7 @@ public class CursorEvent : InputEvent
             }
             else
             { //still too close
-                flags |= (int)InputFlag.TAP_BEGIN;
+                flags |= (int)InputFlag.HOLD;
             }
         }
         //else still debouncing the tap, do nothing.

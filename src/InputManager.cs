@@ -76,7 +76,7 @@ public class InputManager : Manager
 
         inputEvent = GetCursorInput(ref flag);
 
-        // Movement without a press still produces a plain event carrying just MOUSE_MOVE.
+        // Movement without a press still produces a plain event carrying just MOVE.
         if (inputEvent == null && flag != 0)
             inputEvent = new InputEvent(flag);
 
@@ -93,7 +93,7 @@ public class InputManager : Manager
         if (Input.GetMouseButton(0))
         {
             if (Input.GetMouseButtonDown(0))
-                flag |= (int)InputFlag.MOUSE_UP;
+                flag |= (int)InputFlag.MOUSE_DOWN;
 
             if (cursorEvent == null)
             {
@@ -120,7 +120,7 @@ public class InputManager : Manager
         {
             lastMousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             
-            flag |= (int)InputFlag.MOUSE_MOVE;
+            flag |= (int)InputFlag.MOVE;
         }
 
         return inputEvent;

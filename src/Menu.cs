@@ -206,6 +206,15 @@ public abstract class Menu : InputHandler {
 		Destroy(gameObject);
 	}
 
+	// plays the sound that the tag's name field names
+	protected void PlaySound( TagCheckResult result )
+	{
+		TagFieldResult stats = result.Fields;
+		if (stats.Evaluated.ContainsKey ("name")) {
+			AudioManager.Instance.PlaySound( stats.Evaluated["name"] );
+		}
+	}
+
 	// takes a path and instantiates a prefab at that location
 	protected void LoadObjectAtPath( TagCheckResult result )
 	{
