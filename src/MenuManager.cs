@@ -55,7 +55,7 @@ public class MenuManager : Manager {
 	}
 
 	public static void ClearMenus(){
-		for (int i = 0 ; i < Instance.menus.Count ; ++i) {
+		for (int i = Instance.menus.Count - 1 ; i >= 0 ; --i) {
 			UnregisterMenu (Instance.menus [i]);
 		}
 	}

@@ -75,6 +75,7 @@ public class PixelMover : InputHandler {
 
 	public void ClearMoveList(){
 		moveList.Clear();
+		velX = velY = 0;
 	}
 
 	private void Update () {
@@ -148,8 +149,10 @@ public class PixelMover : InputHandler {
 			Debug.DrawLine(new Vector3(currentMovePoint.target.x,currentMovePoint.target.y,0),transform.position);
 		}
 		// A point ends only when both axes have stopped.
-		if(currentMovePoint != null && velX == 0 && velY == 0)
+		if(currentMovePoint != null && velX == 0 && velY == 0){
 			currentMovePoint = null;
+			velocity = Vector2.zero;
+		}
 	}
 
 	public void BuildSpeed(){

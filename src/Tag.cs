@@ -139,7 +139,8 @@ public class Tag
         {
             string noPrefix = result.tagString.Substring(1);
             int firstClose = noPrefix.IndexOf(TAG_POSTFIX);
-            if (firstClose > noPrefix.IndexOf("<"))
+            int nextOpen = noPrefix.IndexOf("<");
+            if (firstClose != -1 && (nextOpen == -1 || firstClose < nextOpen))
             {
                 result.tagString = result.tagString.Substring(0, Mathf.Max(0, result.tagString.IndexOf(TAG_POSTFIX) + 1));
 
@@ -166,7 +167,7 @@ public class Tag
         string key = null;
         for (int i = 0; i < tokens.Length; i++)
         {
-            if (tokens.Equals(identifier))
+            if (tokens[i].Equals(identifier))
                 continue;
 
             if (tokens[i].Contains(TAG_PARAMETER_START))
