@@ -116,7 +116,6 @@ namespace UnityEngine {
 
 		public bool active {
 			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		public AudioSource audio {
