@@ -145,7 +145,8 @@ public class Scene {
 		return go;
 	}
 
-	private static RagePixelSprite Sprite(GameObject go, params string[] animations){
+	// A sprite whose row has the named animations.
+	public static RagePixelSprite Sprite(GameObject go, params string[] animations){
 		RagePixelSprite sprite = go.AddComponent<RagePixelSprite>();
 		sprite.rows[0].animations = new RagePixelAnimation[animations.Length];
 		for(int i = 0; i < animations.Length; i++){

@@ -76,9 +76,9 @@ public abstract class Play {
 		return null;
 	}
 
-	protected static RagePixelSprite Sprite(string name, float x = 0, float y = 0){
+	protected static RagePixelSprite Sprite(string name, float x, float y, params string[] animations){
 		GameObject go = new GameObject(name);
 		go.transform.position = new Vector3(x, y, 0);
-		return go.AddComponent<RagePixelSprite>();
+		return Scene.Sprite(go, animations);
 	}
 }

@@ -119,9 +119,7 @@ public class ToolkitTests : Play {
 
 	[Fact]
 	public void PixelMoverFollowsQueuedPathsWithLockedAxesFlipAndAnimations(){
-		RagePixelSprite boat = Sprite("boat");
-		boat.rows[0].animations = new RagePixelAnimation[] { new RagePixelAnimation() };
-		boat.rows[0].animations[0].name = "row";
+		RagePixelSprite boat = Sprite("boat", 0, 0, "row");
 		PixelMover mover = boat.gameObject.AddComponent<PixelMover>();
 		mover.flipOnBackwards = true;
 		PixelMover.MovePoint point = new PixelMover.MovePoint();
@@ -216,11 +214,7 @@ public class ToolkitTests : Play {
 
 	[Fact]
 	public void AnimationsPlayBySpriteNameCappedRepeatedOnAllThatHaveThemAndTintsFade(){
-		RagePixelSprite fish = Sprite("fish"), other = Sprite("fish"), bird = Sprite("bird");
-		foreach(RagePixelSprite s in new[] { fish, other, bird }){
-			s.rows[0].animations = new RagePixelAnimation[] { new RagePixelAnimation() };
-			s.rows[0].animations[0].name = s == bird ? "fly" : "swim";
-		}
+		RagePixelSprite fish = Sprite("fish", 0, 0, "swim"), other = Sprite("fish", 0, 0, "swim"), bird = Sprite("bird", 0, 0, "fly");
 		AnimationManager animations = AnimationManager.Instance;
 		animations.SetSprites(new List<RagePixelSprite> { fish, other, bird });
 		animations.NewAnimation("fish", "swim", 0, false, 0, 0, "toggle");
@@ -402,9 +396,7 @@ public class ToolkitTests : Play {
 
 	[Fact]
 	public void HighlightOutlinesTheSpriteWithFourCopiesThatKeepItsFrameAndTint(){
-		RagePixelSprite ship = Sprite("ship", 50, 50);
-		ship.rows[0].animations = new RagePixelAnimation[] { new RagePixelAnimation() };
-		ship.rows[0].animations[0].name = "sail";
+		RagePixelSprite ship = Sprite("ship", 50, 50, "sail");
 		SpriteHighlight outline = new GameObject("outline").AddComponent<SpriteHighlight>();
 		outline.Highlight(ship, new Color(1, 0, 0, 1));
 		RagePixelSprite[] copies = ship.transform.Cast<Transform>().Select(t => t.GetComponent<RagePixelSprite>()).ToArray();

@@ -39,6 +39,7 @@ namespace UnityEngine {
 			foreach (GameObject go in pendingDestroys.ToArray())
 				DestroyNow(go);
 			pendingDestroys.Clear();
+			behaviours.RemoveAll(b => b.destroyed);
 			Time.time += Time.deltaTime;
 			frameCount++;
 		}
@@ -137,7 +138,6 @@ namespace UnityEngine {
 			if (go.transform.parent != null)
 				go.transform.parent.children.Remove(go.transform);
 			objects.Remove(go);
-			behaviours.RemoveAll(b => b.destroyed);
 		}
 
 		// A message is found by name at any visibility; the most derived declaration is taken.

@@ -38,8 +38,9 @@ namespace UnityEngine {
 		public static Camera main {
 			get {
 				foreach (GameObject go in EngineHost.objects) {
-					if (go.activeInHierarchy && go.GetComponent<Camera>() != null)
-						return go.GetComponent<Camera>();
+					Camera camera = go.GetComponent<Camera>();
+					if (camera != null && go.activeInHierarchy)
+						return camera;
 				}
 				return null;
 			}
