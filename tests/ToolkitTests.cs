@@ -26,9 +26,14 @@ public class ToolkitTests : Play {
 
 	private class Target : MonoBehaviour {
 		public string got;
+		public bool cheered;
 
 		private void Hit(string value){
 			got = value;
+		}
+
+		public void Cheer(){
+			cheered = true;
 		}
 	}
 
@@ -355,17 +360,23 @@ public class ToolkitTests : Play {
 	}
 
 	[Fact]
-	public void MenuObjectCallsTheMethodOfTheVisibilityItAsksFor(){
-		GameObject target = new GameObject("target");
+	public void MenuObjectCallsTheMethodOfTheVisibilityItAsksForOnTheTargetsScript(){
+		Target script = new GameObject("target").AddComponent<Target>();
 		MenuObject button = new GameObject("button").AddComponent<MenuObject>();
-		button.target = target;
-		button.function = "set_name";
-		button.message = "renamed";
+		button.target = script.gameObject;
+		button.function = "Cheer";
 		button.OnSelection();
-		Assert.Equal("target", target.name);
+		Assert.False(script.cheered);
 		button.publicFunction = true;
 		button.OnSelection();
-		Assert.Equal("renamed", target.name);
+		Assert.True(script.cheered);
+		button.function = "Hit";
+		button.message = "psst";
+		button.OnSelection();
+		Assert.Null(script.got);
+		button.publicFunction = false;
+		button.OnSelection();
+		Assert.Equal("psst", script.got);
 	}
 
 	[Fact]

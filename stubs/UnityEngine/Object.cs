@@ -158,6 +158,15 @@ namespace UnityEngine {
 			return default(T);
 		}
 
+		public T[] GetComponents<T>() {
+			List<T> found = new List<T>();
+			foreach (Component c in components) {
+				if (!c.destroyed && c is T)
+					found.Add((T)(object)c);
+			}
+			return found.ToArray();
+		}
+
 		// Finds an active object by name.
 		public static GameObject Find(string name) {
 			foreach (GameObject go in EngineHost.objects) {
