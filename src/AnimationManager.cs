@@ -111,7 +111,9 @@ public class AnimationManager : Manager
 			sprite.StopAnimation();
 		}
 
-		AudioManager.Instance.stopClipOnChannel(currChannel);
+		// -1 means no channel played the clip, so there is nothing to stop.
+		if (currChannel != -1)
+			AudioManager.Instance.stopClipOnChannel(currChannel);
 
 	}
 	// play an animation on all objects with the scene
@@ -120,8 +122,8 @@ public class AnimationManager : Manager
 		// search for the animation in all sprites in the scene, if that sprite 
 		// has the animation, play it
 		foreach(RagePixelSprite sprite in sprites){
-			// Only animations in the sprite's current row are checked.
-			if(sprite.GetCurrentRow().GetAnimationByName(anim) != null){
+			// Destroyed sprites are skipped. Only animations in the sprite's current row are checked.
+			if(sprite != null && sprite.GetCurrentRow().GetAnimationByName(anim) != null){
 				sprite.PlayNamedAnimation(anim);
 			}
 		}

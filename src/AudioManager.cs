@@ -131,8 +131,9 @@ public class AudioManager : Manager {
 		
 		createAudioSource();
 		
-		// Goes through the setter, so the stored preference is overwritten with 0.5 on every Init.
-		musicVolume = .5f;
+		// 0.5 is only the default: a stored preference is kept.
+		if (!Memory.HasKey("musicVolume"))
+			musicVolume = .5f;
 
         SetTalkFolder("Talk");
 	}
@@ -157,7 +158,9 @@ public class AudioManager : Manager {
 
     public void stopMusic()
     {
-        StartCoroutine(FadeAndPlayMusic(null));
+        // With no music channel yet there is no music to stop.
+        if (musicChannel != -1)
+            StartCoroutine(FadeAndPlayMusic(null));
     }
 
     private const float MUSIC_SPEED = 2f;

@@ -71,9 +71,10 @@ public class Constellation : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 		alpha = .75f;
-		while(alpha > .75f){
-			alpha = Time.deltaTime;
+		while(alpha > 0){
+			alpha -= Time.deltaTime;
 			constellation.SetTintColor(new Color(1,1,1,alpha));
+			yield return new WaitForEndOfFrame();
 		}
 	}
 	/// <summary>

@@ -22,8 +22,7 @@ public class CursorCollider : InputHandler
 
 	public void Refresh(){
 		Rect pointRect;
-		// With several colliders the last one checked decides the flag, so a hit on an earlier box
-		// is overwritten.
+		// With several colliders the first one that holds the point sets the flag.
 		foreach(BoxCollider2D collider in Colliders){
 			if(Camera.main == null)
 				return;
@@ -33,6 +32,7 @@ public class CursorCollider : InputHandler
 			if(pointRect.Contains(point)){
 				if(!mouseIsOver)
 					mouseIsOver = true;
+				return;
 			}else{
 				if(mouseIsOver)
 					mouseIsOver = false;
@@ -49,21 +49,18 @@ public class CursorCollider : InputHandler
 	{
 		if (inputEvent.HasFlag(InputFlag.MOVE))
 		{
-			Rect pointRect;
-			foreach(BoxCollider2D collider in Colliders){
-				pointRect = RectFromCollider(collider);
-				if(pointRect.Contains(inputEvent.mousePosition)){
-					if(!mouseIsOver){
-						mouseIsOver = true;
-						if(OnMouseEnter != null)
-							OnMouseEnter.Invoke(this.gameObject);
-					}
-				}else{
-					if(mouseIsOver){
-						mouseIsOver = false;
-						if(OnMouseExit != null)
-							OnMouseExit.Invoke(this.gameObject);
-					}
+			// The pointer is over the handler when any of its colliders holds it.
+			if(Colliders.Any(collider => RectFromCollider(collider).Contains(inputEvent.mousePosition))){
+				if(!mouseIsOver){
+					mouseIsOver = true;
+					if(OnMouseEnter != null)
+						OnMouseEnter.Invoke(this.gameObject);
+				}
+			}else{
+				if(mouseIsOver){
+					mouseIsOver = false;
+					if(OnMouseExit != null)
+						OnMouseExit.Invoke(this.gameObject);
 				}
 			}
 		}

@@ -55,9 +55,8 @@ public class CursorEvent : InputEvent
             {
                 if ((lastPosition - initPosition).sqrMagnitude > TAP_SQDIST)
                 { //not in drag but has moved more than should of in a tap, it's a flick!
-                    // lastPosition already equals the current mouse position after the last
-                    // Update, so this delta is usually zero.
-                    Delta = (Input.mousePosition - lastPosition);
+                    // The flick's delta runs from where the press began.
+                    Delta = (Input.mousePosition - initPosition);
                     flags |= (int)InputFlag.SWIPE;
                 }
                 else

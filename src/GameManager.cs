@@ -120,8 +120,9 @@ public class GameManager : MonoBehaviour {
 	}
 
 	private void MoveShip(){
-		// Puts the ship at x = 80 before it sails 50 units on.
-		ship.transform.position -= Vector3.right * (ship.transform.position.x - 80);
+		// Puts the ship at x = 80 before it sails 50 units on; the shark is shifted with it.
+		float shift = ship.transform.position.x - 80;
+		ship.transform.position -= Vector3.right * shift;
 		PixelMover pm = ship.GetComponent<PixelMover>();
 		PixelMover.MovePoint p = new PixelMover.MovePoint();
 		p.point = new Vector2(50,0);
@@ -130,7 +131,7 @@ public class GameManager : MonoBehaviour {
 		pm.Move(p);
 
 		if(shark.active)
-			shark.transform.position -= Vector3.right*ship.transform.position.x;
+			shark.transform.position -= Vector3.right*shift;
 	}
 	private void MoveMoon(){
 		moon.transform.position = new Vector3(Random.value*150+130,Random.value*50+230,20);

@@ -16,6 +16,7 @@ public class InputManager : Manager
 
     List<InputHandler> Handlers;
     Vector3 lastMousePosition;
+    Vector3 lastScreenPosition;
     CursorEvent cursorEvent;
 
     public static void RegisterHandler(InputHandler handler)
@@ -114,10 +115,11 @@ public class InputManager : Manager
             inputEvent = lastEvent.End(flag);
         }
 
-        // lastMousePosition is stored in world space but compared with the screen position, so
-        // after the first conversion this is almost always true.
-        if (Input.mousePosition != lastMousePosition)
+        // The screen position is compared with the last screen position; lastMousePosition keeps
+        // the world point that events carry.
+        if (Input.mousePosition != lastScreenPosition)
         {
+            lastScreenPosition = Input.mousePosition;
             lastMousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             
             flag |= (int)InputFlag.MOVE;

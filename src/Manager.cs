@@ -33,8 +33,11 @@ public abstract class Manager : MonoBehaviour {
 	protected abstract void Init();
 
 	protected virtual void OnDestroy(){
-		// The flag is static and shared by all managers, so destroying any one makes MenuManager
-		// calls return early.
+	}
+
+	// The flag is static and shared by all managers: once the application quits, registration
+	// calls return early, so no manager is made anew while objects are destroyed.
+	private void OnApplicationQuit(){
 		shuttingDown = true;
 	}
 }

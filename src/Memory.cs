@@ -6,6 +6,11 @@ using System.IO;
 /// </summary>
 public static class Memory {
 
+	public static bool HasKey( string key )
+	{
+		return PlayerPrefs.HasKey( key );
+	}
+
 	public static float GetFloat( string key )
 	{
 		return PlayerPrefs.GetFloat( key );

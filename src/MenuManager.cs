@@ -80,7 +80,10 @@ public class MenuManager : Manager {
 				m.UnlinkMenu( menu );
 			}
 
-			Instance.menusByName.Remove( menu.gameObject.name );
+			// Only this menu's own entry goes; a later menu with the same name keeps its entry.
+			if ( NameToMenu( menu.gameObject.name ) == menu ) {
+				Instance.menusByName.Remove( menu.gameObject.name );
+			}
 		}
 	}
 
@@ -148,7 +151,7 @@ public class MenuManager : Manager {
 	{
 		// If the menu is not on top it is only disabled. UpdateActiveMenus then drops it if it
 		// sits on top.
-		if ( Instance.activeMenus != null && Instance.activeMenus.Peek () == menu) {
+		if ( Instance.activeMenus.Count > 0 && Instance.activeMenus.Peek () == menu) {
 			PopMenu();
 		} else {
 			menu.Enabled = false;

@@ -118,10 +118,10 @@ public class PixelMover : InputHandler {
 			timeBucketX += Time.deltaTime;
 			if(timeBucketX > velX){
 				// Movement is whole pixel steps: with velX = 0.1 s per pixel and 0.25 s gathered,
-				// it moves 3 pixels.
-				int units = (int)(timeBucketX/velX) + 1;
+				// it moves 2 pixels and keeps 0.05 s.
+				int units = (int)(timeBucketX/velX);
 				transform.localPosition += dirX * units;
-				timeBucketX = 0;
+				timeBucketX -= units * velX;
 
 				if(currentMovePoint != null){
 					// Overshooting the target snaps x onto it and stops horizontal motion.

@@ -99,7 +99,7 @@ public class TextMenu : Menu {
 		// modify the highlighted index until you land on a valid location
 		if( lastHighlighted != highlightedIndex && highlightedIndex != -1 && highlightedIndex < menuItems.Length-1 ){
 			if(lastHighlighted >= highlightedIndex){
-				while( menuItems[highlightedIndex].Trim().Equals(string.Empty) && highlightedIndex >= 0 ){
+				while( highlightedIndex >= 0 && menuItems[highlightedIndex].Trim().Equals(string.Empty) ){
 					--highlightedIndex;
 				}
 			} else {

@@ -78,7 +78,7 @@ public class GameTests : Play {
 		// The scene after an event is drawn from the history before it, less that event.
 		Enter(shark);
 		Assert.Equal(new GameEvent[] { siren, kraken }, Shown(game));
-		Run("wait 5");
+		Run("wait 6");
 		Enter(kraken);
 		Assert.Equal(new GameEvent[] { rain, whale }, Shown(game));
 	}
@@ -94,11 +94,11 @@ public class GameTests : Play {
 		Assert.Equal(10, Ship.velocity.x);
 		Run("wait 2");
 		Assert.InRange(Ship.transform.position.x, 81, 149);
-		Run("wait 3");
+		Run("wait 6");
 		Assert.Equal(new Vector3(150, 40, 0), Ship.transform.position);
 		Assert.Equal(0, Ship.velocity.x);
 		Run("click 200 100");
-		Run("wait 6");
+		Run("wait 7");
 		Assert.False(Ship.useInput);
 		Run("click 300 100");
 		Run("wait 1");
@@ -116,13 +116,13 @@ public class GameTests : Play {
 		Assert.Equal(rain, game.currEvent);
 		Assert.False(Ship.useInput);
 		Assert.All(game.constellations, c => Assert.False(c.active));
-		Run("wait 3");
+		Run("wait 4");
 		Assert.Equal(120, game.leftCurtain.transform.position.x);
 		Run("wait 1.5");
 		Assert.Contains(rain, game.triggeredEvents);
 		Assert.NotEqual(new Vector3(232, 235, 4), game.moon.transform.localPosition);
 		Assert.DoesNotContain(rain, Shown(game));
-		Run("wait 4");
+		Run("wait 5");
 		Assert.Equal(130, Ship.transform.position.x);
 		Enter(Event<SharkEvent>());
 	}
@@ -160,6 +160,15 @@ public class GameTests : Play {
 			most = System.Math.Max(most, shark.shark.transform.position.x - Ship.transform.position.x);
 		}
 		Assert.True(least < -30 && most > 30);
+		// The next event sets the ship back to x = 80, and the shark moves with it.
+		scene.game.constellations[0].SetConstellation(Event<RainEvent>());
+		Ship.transform.position = new Vector3(200, 40, 0);
+		float gap;
+		do {
+			gap = shark.shark.transform.position.x - Ship.transform.position.x;
+			EngineHost.RunFrame();
+		} while(!scene.game.triggeredEvents.Contains(Event<RainEvent>()));
+		Assert.InRange(shark.shark.transform.position.x - Ship.transform.position.x - gap, -2, 2);
 	}
 
 	[Fact]
@@ -189,7 +198,7 @@ public class GameTests : Play {
 		StartVoyage();
 		SirenEvent siren = Event<SirenEvent>();
 		Enter(Event<RainEvent>());
-		Run("wait 5");
+		Run("wait 6");
 		Enter(siren);
 		Assert.True(siren.siren.activeSelf);
 		Assert.Equal("turn", siren.sirenSprite.animationName);
@@ -204,13 +213,13 @@ public class GameTests : Play {
 		GameManager game = scene.game;
 		SirenEvent siren = Event<SirenEvent>();
 		Enter(Event<SharkEvent>());
-		Run("wait 5");
+		Run("wait 6");
 		Enter(siren);
 		Assert.Equal("wave", siren.sirenSprite.animationName);
 		Run("wait 10");
 		Assert.NotNull(Source("siren"));
-		Assert.InRange(Ship.transform.position.x, 300, 385);
-		Run("wait 9");
+		Assert.InRange(Ship.transform.position.x, 225, 240);
+		Run("wait 9.5");
 		Assert.Equal(10, Ship.transform.position.y);
 		Assert.Equal(120, game.leftCurtain.transform.position.x);
 		Assert.Equal(0, Source("siren").volume);

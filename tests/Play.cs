@@ -38,11 +38,11 @@ public abstract class Play {
 		EngineHost.RunFrame();
 	}
 
-	// NEW GAME, then the voyage's first second.
+	// NEW GAME, then the voyage's first two seconds, while the curtains open.
 	protected void StartVoyage(){
 		StartMenu();
 		Run("click 192 194");
-		Run("wait 1");
+		Run("wait 2");
 	}
 
 	protected T Event<T>() where T : GameEvent {

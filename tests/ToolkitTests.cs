@@ -68,6 +68,7 @@ public class ToolkitTests : Play {
 		Recorder off = new GameObject("off").AddComponent<Recorder>();
 		off.Enabled = false;
 		Mouse(10, 10, false);
+		Frames(1);
 		Assert.Equal(new[] { InputFlag.MOVE }, all.seen);
 		all.seen.Clear();
 		Mouse(10, 10, true);
@@ -106,8 +107,11 @@ public class ToolkitTests : Play {
 		item.transform.position = new Vector3(100, 100, 0);
 		BoxCollider2D box = item.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(20, 20);
+		BoxCollider2D far = item.AddComponent<BoxCollider2D>();
+		far.size = box.size;
+		far.center = new Vector2(40, 0);
 		CursorCollider cursor = item.AddComponent<CursorCollider>();
-		cursor.BoxColliders = new BoxCollider2D[] { box };
+		cursor.BoxColliders = new BoxCollider2D[] { box, far };
 		List<string> seen = new List<string>();
 		cursor.OnMouseEnter = go => seen.Add("enter");
 		cursor.OnMouseExit = go => seen.Add("exit");
@@ -146,8 +150,10 @@ public class ToolkitTests : Play {
 		looped.SetActive(true);
 		Frames(1);
 		Assert.Equal("row", boat.animationName);
+		Frames(30);
+		Assert.Equal(10, boat.transform.position.x);
 		float farthest = 0;
-		for(int i = 0; i < 300; i++){
+		for(int i = 0; i < 270; i++){
 			EngineHost.RunFrame();
 			farthest = Math.Max(farthest, boat.transform.position.x);
 		}
@@ -221,7 +227,9 @@ public class ToolkitTests : Play {
 	public void AnimationsPlayBySpriteNameCappedRepeatedOnAllThatHaveThemAndTintsFade(){
 		RagePixelSprite fish = Sprite("fish", 0, 0, "swim"), other = Sprite("fish", 0, 0, "swim"), bird = Sprite("bird", 0, 0, "fly");
 		AnimationManager animations = AnimationManager.Instance;
-		animations.SetSprites(new List<RagePixelSprite> { fish, other, bird });
+		RagePixelSprite gone = Sprite("gone", 0, 0, "swim");
+		animations.SetSprites(new List<RagePixelSprite> { fish, other, bird, gone });
+		UnityEngine.Object.DestroyImmediate(gone.gameObject);
 		animations.NewAnimation("fish", "swim", 0, false, 0, 0, "toggle");
 		Assert.True(fish.isPlaying() && other.isPlaying() && !bird.isPlaying());
 		Assert.NotNull(Source("toggle"));
@@ -229,12 +237,13 @@ public class ToolkitTests : Play {
 		Frames(32);
 		Assert.False(fish.isPlaying() || other.isPlaying());
 		Assert.Null(Source("back"));
+		Assert.False(animations.CapAnimationLength("fish", "swim", 0, "missing").MoveNext());
 		animations.NewAnimation("bird", "fly", 0, true, .2f, .2f, null);
 		bird.StopAnimation();
 		Frames(13);
 		Assert.True(bird.isPlaying());
 		animations.PlayAnimationOnAllObjects("swim");
-		Assert.True(fish.isPlaying() && bird.animationName == "fly");
+		Assert.True(fish.isPlaying() && bird.animationName == "fly" && !gone.isPlaying());
 		animations.SetColor("fish", new Color(1, 0, 0, 1));
 		Assert.Equal(new Color(1, 0, 0, 1), other.tintColor);
 		animations.SetColor("bird", new Color(0, 0, 0, 0), 1);
@@ -263,6 +272,7 @@ public class ToolkitTests : Play {
 		Assert.Same(a, MenuManager.ActiveMenu());
 		MenuManager.PopMenuIf(a);
 		Assert.Null(MenuManager.ActiveMenu());
+		MenuManager.PopMenuIf(b);
 		MenuManager.GoToMenu(MenuManager.NameToMenu("c"));
 		MenuManager.PushMenuNextFrame(a);
 		Assert.Same(c, MenuManager.ActiveMenu());
@@ -274,11 +284,14 @@ public class ToolkitTests : Play {
 		MenuManager.ClearMenus();
 		Assert.Null(MenuManager.NameToMenu("b"));
 		Assert.Null(MenuManager.NameToMenu("c"));
+		UnityEngine.Object.DestroyImmediate(AudioManager.Instance.gameObject);
+		Assert.Same(NewMenu("d"), MenuManager.NameToMenu("d"));
 	}
 
 	[Fact]
 	public void MenuDirectionsClampOrWrapAndCrossLinksPastTheEdge(){
 		TextMenu a = NewMenu("a"), b = NewMenu("b");
+		b.GetComponent<RagePixelText>().text = "\nA\nB";
 		Frames(1);
 		a.LinkMenu(b, InputFlag.RIGHT);
 		MenuManager.PushMenu(a);
@@ -291,6 +304,8 @@ public class ToolkitTests : Play {
 		Assert.Equal(0, Highlighted(a));
 		a.HandleInput(new InputEvent((int)InputFlag.RIGHT));
 		Assert.Same(b, MenuManager.ActiveMenu());
+		b.HandleInput(new InputEvent((int)InputFlag.UP));
+		Assert.Equal(-1, Highlighted(b));
 		Assert.True(a.HasEnabledLink());
 		a.UnlinkMenu(b);
 		Assert.False(a.HasEnabledLink());

@@ -197,6 +197,10 @@ namespace UnityEngine {
 			}
 		}
 
+		public static bool HasKey(string key) {
+			return Values.ContainsKey("f:" + key) || Values.ContainsKey("s:" + key);
+		}
+
 		public static float GetFloat(string key) {
 			string value;
 			return Values.TryGetValue("f:" + key, out value) ? float.Parse(value, CultureInfo.InvariantCulture) : 0;
