@@ -153,11 +153,12 @@ public class GameTests : Play {
 		Enter(shark);
 		Assert.True(shark.shark.activeSelf);
 		Assert.True(Ship.useInput);
+		float Gap() => shark.shark.transform.position.x - Ship.transform.position.x;
 		float least = 1000, most = 0;
 		for(int i = 0; i < 600; i++){
 			EngineHost.RunFrame();
-			least = System.Math.Min(least, shark.shark.transform.position.x - Ship.transform.position.x);
-			most = System.Math.Max(most, shark.shark.transform.position.x - Ship.transform.position.x);
+			least = System.Math.Min(least, Gap());
+			most = System.Math.Max(most, Gap());
 		}
 		Assert.True(least < -30 && most > 30);
 		// The next event sets the ship back to x = 80, and the shark moves with it.
@@ -165,10 +166,10 @@ public class GameTests : Play {
 		Ship.transform.position = new Vector3(200, 40, 0);
 		float gap;
 		do {
-			gap = shark.shark.transform.position.x - Ship.transform.position.x;
+			gap = Gap();
 			EngineHost.RunFrame();
 		} while(!scene.game.triggeredEvents.Contains(Event<RainEvent>()));
-		Assert.InRange(shark.shark.transform.position.x - Ship.transform.position.x - gap, -2, 2);
+		Assert.InRange(Gap() - gap, -2, 2);
 	}
 
 	[Fact]
