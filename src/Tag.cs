@@ -19,9 +19,9 @@ public class Tag
     /// Must name a private static method of Tag taking (string, string) and returning TAG_RESPONSE;
     /// any other name makes every check INVALID.
     /// </summary>
-    public string isValid = "CheckTagString";
+    public string isValid = TAG_VALIDATION.STANDARD;
 
-    public Tag(string ident, string open, string close, string valid = "CheckTagString")
+    public Tag(string ident, string open, string close, string valid = TAG_VALIDATION.STANDARD)
     {
         identifier = ident;
         onOpen = open;

@@ -47,13 +47,13 @@ public class TextMenu : Menu {
 
 		// The second argument names the menu method the tag runs. Parameterised tags expose fields
 		// such as path or target through Fields.Evaluated.
-		tags.Add( new Tag( "loadAndPush", "LoadAndPushMenu", null, "CheckTagStringWithParameters" ) );
-		tags.Add( new Tag( "sendMessage", "SendMessageToTarget", null, "CheckTagStringWithParameters" ) );
-		tags.Add( new Tag( "remove", "Remove", null, "CheckTagString" ) );
-		tags.Add( new Tag( "setMode", "SetMode", null, "CheckTagStringWithParameters" ) );
-		tags.Add( new Tag( "loadDialog", "LoadDialog", null, "CheckTagStringWithParameters" ) );
-		tags.Add( new Tag( "loadSet", "LoadSet", null, "CheckTagStringWithParameters" ) );
-		tags.Add( new Tag( "playSound", "PlaySound", null, "CheckTagStringWithParameters" ) );
+		tags.Add( new Tag( "loadAndPush", "LoadAndPushMenu", null, TAG_VALIDATION.PARAMETERIZED ) );
+		tags.Add( new Tag( "sendMessage", "SendMessageToTarget", null, TAG_VALIDATION.PARAMETERIZED ) );
+		tags.Add( new Tag( "remove", "Remove", null, TAG_VALIDATION.STANDARD ) );
+		tags.Add( new Tag( "setMode", "SetMode", null, TAG_VALIDATION.PARAMETERIZED ) );
+		tags.Add( new Tag( "loadDialog", "LoadDialog", null, TAG_VALIDATION.PARAMETERIZED ) );
+		tags.Add( new Tag( "loadSet", "LoadSet", null, TAG_VALIDATION.PARAMETERIZED ) );
+		tags.Add( new Tag( "playSound", "PlaySound", null, TAG_VALIDATION.PARAMETERIZED ) );
 
 		textObject = GetComponent<RagePixelText>();
 		// The option list starts as the text of the RagePixelText on this object.
