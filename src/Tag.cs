@@ -63,7 +63,7 @@ public class Tag
 
     private static TAG_RESPONSE CheckTagToken(string tagString, string token)
     {
-        if (tagString.StartsWith("<" + token) && tagString.Contains(">"))
+        if (tagString.StartsWith(TAG_PREFIX + token) && tagString.Contains(TAG_POSTFIX))
             return TAG_RESPONSE.VALID;
         else
             return TAG_RESPONSE.INVALID;
@@ -113,9 +113,9 @@ public class Tag
         foreach (Tag tag in tags)
         {
             // The candidate is cut at the first '>', so a tag cannot contain that character.
-            if (result.tagString.Contains(">"))
+            if (result.tagString.Contains(TAG_POSTFIX))
             {
-                result.tagString = result.tagString.Substring(0, result.tagString.IndexOf(">") + 1);
+                result.tagString = result.tagString.Substring(0, result.tagString.IndexOf(TAG_POSTFIX) + 1);
 
                 switch (tag.Valid(result.tagString))
                 {
@@ -139,7 +139,7 @@ public class Tag
         {
             string noPrefix = result.tagString.Substring(1);
             int firstClose = noPrefix.IndexOf(TAG_POSTFIX);
-            int nextOpen = noPrefix.IndexOf("<");
+            int nextOpen = noPrefix.IndexOf(TAG_PREFIX);
             if (firstClose != -1 && (nextOpen == -1 || firstClose < nextOpen))
             {
                 result.tagString = result.tagString.Substring(0, Mathf.Max(0, result.tagString.IndexOf(TAG_POSTFIX) + 1));
