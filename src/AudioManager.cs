@@ -227,7 +227,7 @@ public class AudioManager : Manager {
     {
         // All clips under Resources/Audio/<folder> become the pool that chatter picks from at
         // random.
-        talkClips = (AudioClip[])Resources.LoadAll<AudioClip>("Audio/" + folder);
+        talkClips = Resources.LoadAll<AudioClip>("Audio/" + folder);
     }
 
     bool talk = false;

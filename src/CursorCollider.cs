@@ -72,7 +72,7 @@ public class CursorCollider : InputHandler
 
 	private Rect RectFromCollider(BoxCollider2D collider){
 		// Local centre plus the object's world position; rotation and scale are ignored.
-		Vector2 point = (Vector2)collider.center + new Vector2(collider.transform.position.x,collider.transform.position.y);
+		Vector2 point = collider.center + new Vector2(collider.transform.position.x,collider.transform.position.y);
 		return new Rect(point.x - collider.size.x/2,point.y - collider.size.y/2,collider.size.x,collider.size.y);
 	}
 

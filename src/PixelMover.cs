@@ -108,7 +108,7 @@ public class PixelMover : InputHandler {
 				if(currentMovePoint.relative){
 					transform.localPosition += new Vector3(currentMovePoint.point.x,currentMovePoint.point.y,currentMovePoint.zDepth);
 				}else{
-					transform.localPosition = (Vector3)currentMovePoint.point;
+					transform.localPosition = currentMovePoint.point;
 				}
 			}else{
 				Debug.LogWarning(gameObject.name + ": Cannot have a negative movement time!");
@@ -160,8 +160,8 @@ public class PixelMover : InputHandler {
 		// not move.
 		velX = velocity.x != 0 ? 1/Mathf.Abs(velocity.x) : 0;
 		velY = velocity.y != 0 ? 1/Mathf.Abs(velocity.y) : 0;
-		dirX = (int)Mathf.Sign(velocity.x) * Vector3.right;
-		dirY = (int)Mathf.Sign(velocity.y) * Vector3.up;
+		dirX = Mathf.Sign(velocity.x) * Vector3.right;
+		dirY = Mathf.Sign(velocity.y) * Vector3.up;
 
 		if(lockX){
 			velX = 0;
