@@ -73,9 +73,7 @@ public class InputManager : Manager
     private InputEvent GetInput()
     {
         int flag = 0;
-        InputEvent inputEvent = null;
-
-        inputEvent = GetCursorInput(ref flag);
+        InputEvent inputEvent = GetCursorInput(ref flag);
 
         // Movement without a press still produces a plain event carrying just MOVE.
         if (inputEvent == null && flag != 0)
