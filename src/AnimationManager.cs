@@ -50,16 +50,16 @@ public class AnimationManager : Manager
 	// find all the sprites on screen with a given name
 	public RagePixelSprite[] FindSpritesWithName( string name )
 	{
-		List<RagePixelSprite> names = new List<RagePixelSprite> ();
+		List<RagePixelSprite> matches = new List<RagePixelSprite> ();
 		foreach(RagePixelSprite sprite in sprites){
 			// Destroyed sprites compare equal to null in Unity and are skipped. Names must match
 			// exactly, including case.
 			if(sprite != null && sprite.gameObject.name.Equals(name)){
-				names.Add(sprite);
+				matches.Add(sprite);
 			}
 		}
 
-		return names.ToArray();
+		return matches.ToArray();
 	}
 	// starts an animation, based on a ton of input parameters
 	public void NewAnimation(string target, string name, float duration, bool random, float randomMin, float randomMax, string audioClip, int mode = -1){

@@ -34,15 +34,15 @@ public class GameManager : MonoBehaviour {
 	private void BuildConstellationMap(){
 		AudioManager.Instance.playMusic("shanty");
 		triggeredEvents.Clear();
-		List<int> Ints = new List<int>();
+		List<int> freeFrames = new List<int>();
 		for(int i = 0; i < gameEvents.Length; i++)
-			Ints.Add(i);
+			freeFrames.Add(i);
 		for(int i = 0; i < gameEvents.Length; i++){
 			// Each event gets a distinct frame from 0 to Length-1, so the pattern sprite needs at
 			// least that many frames.
-			int index = (int)(Random.value * 1000)%Ints.Count;
-			gameEvents[i].frame = Ints[index];
-			Ints.RemoveAt(index);
+			int index = (int)(Random.value * 1000)%freeFrames.Count;
+			gameEvents[i].frame = freeFrames[index];
+			freeFrames.RemoveAt(index);
 		}
 		OpenCurtain();
 

@@ -13,8 +13,8 @@ public class SetOnConditional : MonoBehaviour {
 			// Unparseable text reads as 0 for the ordered comparisons, so a missing variable is LT
 			// any positive value.
 			double.TryParse(Memory.GetString(variable),out loaded);
-			double jsVal = 0;
-			double.TryParse(value,out jsVal);
+			double parsedValue = 0;
+			double.TryParse(value,out parsedValue);
 			switch(eval){
 			case Evaluator.EQ:
 				Debug.Log(value +" EQ "+ Memory.GetString(variable));
@@ -24,13 +24,13 @@ public class SetOnConditional : MonoBehaviour {
 			case Evaluator.NEQ:
 				return !value.Equals(Memory.GetString(variable));
 			case Evaluator.LT:
-				return loaded < jsVal;
+				return loaded < parsedValue;
 			case Evaluator.LTE:
-				return loaded <= jsVal;
+				return loaded <= parsedValue;
 			case Evaluator.GT:
-				return loaded > jsVal;
+				return loaded > parsedValue;
 			case Evaluator.GTE:
-				return loaded >= jsVal;
+				return loaded >= parsedValue;
 			}
 			return false;
 		}
