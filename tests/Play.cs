@@ -66,14 +66,13 @@ public abstract class Play {
 		return menu.GetComponent<RagePixelText>().Text.Split('\n').Select(l => Regex.Replace(l, "<[^>]*>", "")).Where(l => l != "").ToArray();
 	}
 
+	protected static IEnumerable<AudioSource> Channels(){
+		return GameObject.Find("AudioManager").transform.Cast<Transform>().Select(t => t.GetComponent<AudioSource>());
+	}
+
 	// The channel playing the clip, if any.
 	protected static AudioSource Source(string clip){
-		foreach(Transform channel in GameObject.Find("AudioManager").transform){
-			AudioSource source = channel.GetComponent<AudioSource>();
-			if(source.isPlaying && source.clip.name == clip)
-				return source;
-		}
-		return null;
+		return Channels().FirstOrDefault(source => source.isPlaying && source.clip.name == clip);
 	}
 
 	protected static RagePixelSprite Sprite(string name, float x, float y, params string[] animations){

@@ -37,10 +37,6 @@ public class ToolkitTests : Play {
 		}
 	}
 
-	private static IEnumerable<AudioSource> Channels(){
-		return GameObject.Find("AudioManager").transform.Cast<Transform>().Select(t => t.GetComponent<AudioSource>());
-	}
-
 	private static void Camera(){
 		GameObject camera = new GameObject("Camera");
 		camera.transform.position = new Vector3(240, 160, -10);
